@@ -17,9 +17,6 @@ using FT.GenericBL;
 
 public partial class FrontEnd_ft5minintra : FT.BasePageUI, System.Web.SessionState.IRequiresSessionState
 {
-    protected System.Web.Profile.DefaultProfile Profile { get { return ((System.Web.Profile.DefaultProfile)(this.Context.Profile)); } }
-    protected ASP.global_asax ApplicationInstance { get { return ((ASP.global_asax)(this.Context.ApplicationInstance)); } }
-
     private String Time = "";
     private String DBName = "";
     private String Token = "";
@@ -125,9 +122,9 @@ public partial class FrontEnd_ft5minintra : FT.BasePageUI, System.Web.SessionSta
                     rowsep = nvQS["rowsep"].Trim();
                 }
                 // Column names are split on '|'; for example "Open|Close" gives two output columns
-                // in that order, and columns are only added when more than one name is listed.
+                // in that order, and a single name gives one column.
                 string[] arrayParam = colSeq.Trim().Split('|');
-                if (arrayParam.Length > 1)
+                if (arrayParam.Length > 0)
                 {
                     for (int i = 0; i < arrayParam.Length; i++)
                     {
@@ -161,9 +158,8 @@ public partial class FrontEnd_ft5minintra : FT.BasePageUI, System.Web.SessionSta
                                 dtNew.Rows[j][arrayParam[i].Trim().ToString()] = DS.Tables[0].Rows[j][arrayParam[i].Trim().ToString()];
                             }
                         }
-                        // The shared FECommonMethod routine formats the rows here, not the static
-                        // method in this class.
-                        strRes = FT.FECommonMethod.ProcessDataTable(dtNew, Convert.ToString(colsep), Convert.ToString(rowsep));
+                        // This class's own static ProcessDataTable formats the rows.
+                        strRes = ProcessDataTable(dtNew, Convert.ToString(colsep), Convert.ToString(rowsep));
                         this.Page.Response.ContentType = "text/plain";
                         this.Page.Response.AppendHeader("X-Content-Type-Options", "nosniff");
                         this.Page.Response.Write(strRes);
