@@ -113,13 +113,11 @@ public partial class FrontEnd_ft5minintra : FT.BasePageUI, System.Web.SessionSta
                 }
                 if (nvQS["colsep"] != null)
                 {
-                    colsep = nvQS["colsep"].Trim();
+                    colsep = nvQS["colsep"];
                 }
                 if (nvQS["rowsep"] != null)
                 {
-                    // Trim also strips whitespace separators, so a rowsep of "\r\n" passed in
-                    // becomes an empty string.
-                    rowsep = nvQS["rowsep"].Trim();
+                    rowsep = nvQS["rowsep"];
                 }
                 // Column names are split on '|'; for example "Open|Close" gives two output columns
                 // in that order, and a single name gives one column.
