@@ -45,7 +45,7 @@ public partial class FrontEnd_ft5minintra : FT.BasePageUI, System.Web.SessionSta
             try
             {
                 #region Decryption for encrypted data
-                string QueryType = Convert.ToString(Request.QueryString["type"]);
+                string QueryType = Request.QueryString["type"];
                 // Type "1" means enct holds Base64 text and type "2" means Triple-DES text; any
                 // other type, or a missing enct, reads the parameters straight from the plain
                 // query string.
@@ -53,7 +53,7 @@ public partial class FrontEnd_ft5minintra : FT.BasePageUI, System.Web.SessionSta
                 {
                     if (Request.QueryString["enct"] != null)
                     {
-                        string enct = Convert.ToString(Request.QueryString["enct"]);
+                        string enct = Request.QueryString["enct"];
                         if (QueryType == "1")
                         {
                             string strQS = string.Empty;
@@ -63,7 +63,7 @@ public partial class FrontEnd_ft5minintra : FT.BasePageUI, System.Web.SessionSta
                             // parameter below keeps its field default.
                             try
                             {
-                                data = (System.Convert.FromBase64String(enct));
+                                data = System.Convert.FromBase64String(enct);
                             }
                             catch
                             { }
@@ -126,7 +126,7 @@ public partial class FrontEnd_ft5minintra : FT.BasePageUI, System.Web.SessionSta
                 {
                     for (int i = 0; i < arrayParam.Length; i++)
                     {
-                        dtNew.Columns.Add(arrayParam[i].Trim().ToString());
+                        dtNew.Columns.Add(arrayParam[i].Trim());
                     }
                 }
 
@@ -153,11 +153,11 @@ public partial class FrontEnd_ft5minintra : FT.BasePageUI, System.Web.SessionSta
                                 // Each listed name must exist as a column in the result set, or
                                 // the assignment throws and the catch below leaves the response
                                 // empty.
-                                dtNew.Rows[j][arrayParam[i].Trim().ToString()] = DS.Tables[0].Rows[j][arrayParam[i].Trim().ToString()];
+                                dtNew.Rows[j][arrayParam[i].Trim()] = DS.Tables[0].Rows[j][arrayParam[i].Trim()];
                             }
                         }
                         // This class's own static ProcessDataTable formats the rows.
-                        strRes = ProcessDataTable(dtNew, Convert.ToString(colsep), Convert.ToString(rowsep));
+                        strRes = ProcessDataTable(dtNew, colsep, rowsep);
                         this.Page.Response.ContentType = "text/plain";
                         this.Page.Response.AppendHeader("X-Content-Type-Options", "nosniff");
                         this.Page.Response.Write(strRes);
