@@ -130,9 +130,7 @@ public partial class FrontEnd_ft5minintra : FT.BasePageUI, System.Web.SessionSta
                     }
                 }
 
-                string ConnectionString = string.Empty;
-
-                ConnectionString = FT.GenericBL.GenericConfigManager.ODIN_CONN_STRING;
+                string ConnectionString = FT.GenericBL.GenericConfigManager.ODIN_CONN_STRING;
 
                 Database db = DatabaseFactory.CreateDatabase(ConnectionString, true);
 
